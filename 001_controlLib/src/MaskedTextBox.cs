@@ -27,7 +27,7 @@ namespace controlLib
         /// input to match a pattern, not just part of it.
         /// </summary>
         string[] arrRegEx = new string[] { @"^([-]|[0-9])[0-9]*$"
-            , @"[^a-zA-Z]"
+            , @"^[a-zA-Z]+$"
            , @"[\w-]+(?:\.[\w-]+)*@(?:[\w-]+\.)+[a-zA-Z]{2,7}"
            , @"http://([\w-]+\.)+[\w-]+(/[\w- ./?%&=]*)?"
            , @"\d{3}-\d{2}-\d{4}"

@@ -83,7 +83,7 @@ namespace WebGridAjax.Models
         {
             try
             {
-                using (TConnection conn = new TConnection())
+                using (TOracleConnection conn = new TOracleConnection())
                 {
                     try
                     {
@@ -113,7 +113,7 @@ namespace WebGridAjax.Models
         {
             try
             {
-                using (TConnection conn = new TConnection())
+                using (TOracleConnection conn = new TOracleConnection())
                 {
                     try
                     {

@@ -1,4 +1,5 @@
 using System;
+using System.Configuration;
 using Oracle.DataAccess.Client;
 using System.Data;
 using System.Text;
@@ -21,6 +22,15 @@ namespace WebGridAjax.Models
         private OracleParameter returnValue = null;
 
         #region "Gestion de datos"
+        /// <summary>
+        /// Takes the connection string named "WebGridAjax" from the application's configuration;
+        /// throws when the configuration has none.
+        /// </summary>
+        public TOracleConnection()
+            : this(ConfigurationManager.ConnectionStrings["WebGridAjax"].ConnectionString)
+        {
+        }
+
         public TOracleConnection(string connectionString)
         {
             this.connectionString = connectionString;

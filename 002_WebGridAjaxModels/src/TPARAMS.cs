@@ -47,7 +47,7 @@ namespace WebGridAjax.Models
         /// Returns -1 on any failure. The connection passed in is opened here but not closed; that
         /// is left to the caller.
         /// </summary>
-        public static int GetRecordCount(TConnection conexion)
+        public static int GetRecordCount(TOracleConnection conexion)
         {
             string sql;
             int iValor;
@@ -69,7 +69,7 @@ namespace WebGridAjax.Models
         public static TListResult<TPARAMS> SelectAll(int minReg, int maxReg)
         {
             TListResult<TPARAMS> oRes;
-            TConnection conexion = new TConnection();
+            TOracleConnection conexion = new TOracleConnection();
             string sql;
             TPARAMS oItem;
 
@@ -112,7 +112,7 @@ namespace WebGridAjax.Models
         public static TListResult<TPARAMS> SelectAll(int minReg, int maxReg, string nombre)
         {
             TListResult<TPARAMS> oRes;
-            TConnection conexion = new TConnection();
+            TOracleConnection conexion = new TOracleConnection();
             Dictionary<string, object> listaParam;
             string sql;
             TPARAMS oItem;
