@@ -91,7 +91,7 @@ namespace controlLib
 
         [Category("Data"),
         Description("Text box DataType"),
-        DefaultValue(true)]
+        DefaultValue(false)]
         public Boolean Required
         {
             get

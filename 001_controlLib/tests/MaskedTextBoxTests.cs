@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.IO;
 using controlLib.Example;
 using Xunit;
@@ -30,6 +31,16 @@ namespace controlLib.Tests
             page = host.Post("Default.aspx", new Dictionary<string, string> { { "Age", "4x" } }, "Submit");
             Assert.Contains(">Age must be a whole number<", page);
             Assert.DoesNotContain(">Age is required<", page);
+        }
+
+        [Fact]
+        public void TheDesignerWritesRequiredToTheMarkupOnlyWhenItIsSet()
+        {
+            MaskedTextBox box = new MaskedTextBox();
+            PropertyDescriptor required = TypeDescriptor.GetProperties(box)["Required"];
+            Assert.False(required.ShouldSerializeValue(box));
+            box.Required = true;
+            Assert.True(required.ShouldSerializeValue(box));
         }
     }
 }

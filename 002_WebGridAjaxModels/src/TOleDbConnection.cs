@@ -248,7 +248,10 @@ namespace WebGridAjax.Models
                 }
                 finally
                 {
-                    transaccion.Dispose();
+                    // The finished transaction is dropped, so later commands run outside it.
+                    if (transaccion != null) transaccion.Dispose();
+                    transaccion = null;
+                    isTranOpened = false;
                 }
             }
             else
@@ -290,7 +293,9 @@ namespace WebGridAjax.Models
                 }
                 finally
                 {
-                    transaccion.Dispose();
+                    if (transaccion != null) transaccion.Dispose();
+                    transaccion = null;
+                    isTranOpened = false;
                 }
             }
             else
@@ -315,6 +320,7 @@ namespace WebGridAjax.Models
                 try
                 {
                     this.sentencia = new OleDbCommand();
+                    returnValue = null;
 
                     sentencia.Connection = conexion;
                     sentencia.CommandType = tipo;
@@ -644,13 +650,12 @@ namespace WebGridAjax.Models
                 if (sentencia != null)
                 {
                     // The return value parameter is only filled after execution. It exists only if
-                    // AddReturnValue ran on this command; returnValue keeps the parameter from the
-                    // last call to AddReturnValue.
+                    // AddReturnValue ran on this command, since Prepare clears it.
                     sentencia.ExecuteNonQuery();
 
                     // A procedure that returns SQL NULL yields DBNull here, not null, so this
                     // check passes and the result is the text DBNull gives, which is empty.
-                    if (returnValue.Value != null)
+                    if (returnValue != null && returnValue.Value != null)
                     {
                         return returnValue.Value.ToString();
                     }
@@ -728,12 +733,11 @@ namespace WebGridAjax.Models
         {
             if (isOpened)
             {
-                // A reader with no rows is closed and disposed here, so with an empty result the
-                // first Next returns false. When there are rows the reader stays open after the
-                // last Read returns false.
-                if (registros.HasRows)
+                // The reader is closed and disposed once there is no row left to read, so with an
+                // empty result the first Next returns false.
+                if (registros.HasRows && registros.Read())
                 {
-                    return registros.Read();
+                    return true;
                 }
                 else
                 {

@@ -126,7 +126,7 @@ namespace WebGridAjax.Models
         { 
             try
             {
-                if (this.isTranOpened) this.transaccion = null;
+                if (this.isTranOpened) { this.transaccion = null; this.isTranOpened = false; }
                 if (this.isOpened) this.conexion.Close();
                 if (this.conexion != null) this.conexion.Dispose();
             }
@@ -262,6 +262,7 @@ namespace WebGridAjax.Models
                 try
                 {
                     this.sentencia = new OracleCommand();
+                    this.returnValue = null;
                     this.sentencia.Connection = this.conexion;
                     this.sentencia.CommandType = tipo;
                     this.sentencia.Transaction = this.transaccion;
@@ -533,7 +534,7 @@ namespace WebGridAjax.Models
                 {
                     this.sentencia.ExecuteNonQuery();
                     param = this.returnValue;
-                    if ((this.returnValue.Value != null))
+                    if (this.returnValue != null && this.returnValue.Value != null)
                     {
                         s = this.GetString(this.returnValue.ParameterName);
                         return this.returnValue.Value.ToString();
@@ -595,16 +596,15 @@ namespace WebGridAjax.Models
         }
 
         /// <summary>
-        /// Closes and disposes the reader only when the result had no rows; after the last row of a
-        /// non-empty result the reader stays open until the connection closes.
+        /// Closes and disposes the reader once there is no row left to read.
         /// </summary>
         public Boolean Next()
         {
             if (this.isOpened)
             {
-                if (this.registros.HasRows)
+                if (this.registros.HasRows && this.registros.Read())
                 {
-                    return this.registros.Read();
+                    return true;
                 }
                 else
                 {

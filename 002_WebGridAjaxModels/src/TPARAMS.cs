@@ -98,9 +98,11 @@ namespace WebGridAjax.Models
                     oRes.Add(oItem);
                 }
             }
-            catch
+            catch (Exception oExc)
             {
                 oRes.Clear();
+                oRes.ErrorCode = -1;
+                oRes.ErrorMensaje = oExc.Message;
             }
             finally
             {
@@ -146,9 +148,11 @@ namespace WebGridAjax.Models
                     oRes.Add(oItem);
                 }
             }
-            catch
+            catch (Exception oExc)
             {
                 oRes.Clear();
+                oRes.ErrorCode = -1;
+                oRes.ErrorMensaje = oExc.Message;
             }
             finally
             {

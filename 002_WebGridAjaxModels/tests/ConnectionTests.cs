@@ -127,6 +127,30 @@ namespace WebGridAjax.Models.Tests
         }
 
         [Theory, MemberData(nameof(Kinds))]
+        public void TransactionCallsOutOfTurnFindNoFinishedTransaction(string kind)
+        {
+            dynamic conn = Connect(kind);
+            conn.Open();
+            conn.CommitTran();
+            conn.RollBackTran();
+
+            conn.BeginTran();
+            conn.Prepare("insert into item (id, name) values (4, 'cap')", CommandType.Text);
+            conn.Execute();
+            conn.CommitTran();
+            conn.CommitTran();
+            conn.BeginTran();
+            conn.RollBackTran();
+            conn.RollBackTran();
+
+            // Close drops the open transaction, so Dispose finds none.
+            conn.BeginTran();
+            conn.Close();
+            conn.Dispose();
+            Assert.Equal("cap", Run("select name from item where id = 4"));
+        }
+
+        [Theory, MemberData(nameof(Kinds))]
         public void ExecuteProcedureGivesTheFunctionsValue(string kind)
         {
             dynamic conn = Connect(kind);
