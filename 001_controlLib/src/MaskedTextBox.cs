@@ -36,9 +36,9 @@ namespace controlLib
            , @"(19|20)\d\d[- /.](0[1-9]|1[012])[- /.](0[1-9]|[12][0-9]|3[01])"
         };
 
-        System.Web.UI.WebControls.RegularExpressionValidator _emailFormatValidator;
-        System.Web.UI.WebControls.RequiredFieldValidator _emailRequiredValidator;
-        System.Web.UI.WebControls.TextBox _emailTextBox;
+        System.Web.UI.WebControls.RegularExpressionValidator _formatValidator;
+        System.Web.UI.WebControls.RequiredFieldValidator _requiredValidator;
+        System.Web.UI.WebControls.TextBox _textBox;
         private string _ErrorMessage = string.Empty;
         private string _RequiredErrorMessage = string.Empty;
 
@@ -148,37 +148,36 @@ namespace controlLib
 
             // Fixed child IDs are kept apart between several instances on one page because this
             // control is an INamingContainer.
-            _emailTextBox = new TextBox();
-            _emailTextBox.ID = "emailTextBox";
+            _textBox = new TextBox();
+            _textBox.ID = "emailTextBox";
 
-            _emailRequiredValidator = new RequiredFieldValidator();
-            _emailRequiredValidator.ID = "emailRequiredValidator";
-            _emailRequiredValidator.ControlToValidate = _emailTextBox.UniqueID;
+            _requiredValidator = new RequiredFieldValidator();
+            _requiredValidator.ID = "emailRequiredValidator";
+            _requiredValidator.ControlToValidate = _textBox.UniqueID;
             // Messages and Display are copied into the validators only when the children are
             // created, so later property changes do not reach them.
-            _emailRequiredValidator.ErrorMessage = _RequiredErrorMessage;
-            _emailRequiredValidator.Display = _Display;
+            _requiredValidator.ErrorMessage = _RequiredErrorMessage;
+            _requiredValidator.Display = _Display;
 
-            _emailFormatValidator = new RegularExpressionValidator();
-            _emailFormatValidator.ID = "emailFormatValidator";
-            _emailFormatValidator.ControlToValidate = _emailTextBox.ID;
+            _formatValidator = new RegularExpressionValidator();
+            _formatValidator.ID = "emailFormatValidator";
+            _formatValidator.ControlToValidate = _textBox.ID;
             // The enum's numeric value is used directly as an index into arrRegEx, so DataType
             // picks its pattern by position. For example, USZipCode (5) selects arrRegEx[5]. A
             // value outside 0–7 would throw IndexOutOfRangeException here.
-            int d = (int)_DataType;
-            _emailFormatValidator.ValidationExpression = arrRegEx[d];
-            _emailFormatValidator.ErrorMessage = _ErrorMessage;
-            _emailFormatValidator.Display = _Display;
+            _formatValidator.ValidationExpression = arrRegEx[(int)_DataType];
+            _formatValidator.ErrorMessage = _ErrorMessage;
+            _formatValidator.Display = _Display;
 
-            Controls.Add(_emailTextBox);
+            Controls.Add(_textBox);
             // The required validator is only added when Required is true.
             // RegularExpressionValidator does not check empty input, so without it an empty field
             // passes.
             if (_Required == true)
             {
-                Controls.Add(_emailRequiredValidator);
+                Controls.Add(_requiredValidator);
             }
-            Controls.Add(_emailFormatValidator);
+            Controls.Add(_formatValidator);
 
         }
         
