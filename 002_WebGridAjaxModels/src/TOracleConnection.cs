@@ -526,17 +526,13 @@ namespace WebGridAjax.Models
         /// </summary>
         public string ExecuteProcedure()
         {
-            OracleParameter param;
-            string s;
             if (this.isOpened)
             {
                 if (this.sentencia != null)
                 {
                     this.sentencia.ExecuteNonQuery();
-                    param = this.returnValue;
                     if (this.returnValue != null && this.returnValue.Value != null)
                     {
-                        s = this.GetString(this.returnValue.ParameterName);
                         return this.returnValue.Value.ToString();
                     }
                     else
@@ -806,19 +802,16 @@ namespace WebGridAjax.Models
         public override string ToString()
         {
             StringBuilder oResult = new StringBuilder();
-            OracleParameter oParam;
             if (this.sentencia != null)
             {
                 oResult.Append(this.sentencia.CommandText + "(");
-                foreach (OracleParameter tempLoopVar_oParam in this.sentencia.Parameters)
+                foreach (OracleParameter oParam in this.sentencia.Parameters)
                 {
-                    oParam = tempLoopVar_oParam;
                     oResult.Append(oParam.ParameterName + ",");
                 }
                 oResult.AppendLine();
-                foreach (OracleParameter tempLoopVar_oParam in this.sentencia.Parameters)
+                foreach (OracleParameter oParam in this.sentencia.Parameters)
                 {
-                    oParam = tempLoopVar_oParam;
                     oResult.Append(oParam.Value + ",");
                 }
             }
